@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using BLL.Common;
 using BLL.Requests;
 using BLL.Responses;
@@ -26,6 +27,11 @@ namespace FenvoLin.Controllers
 			_consumpTypeService = consumpTypeService;
 			_cache = cache;
 			_collectionService = collectionService;
+		}
+		public IActionResult Error(string? message)
+		{
+			ViewBag.Message = message;
+			return View(new ErrorViewModel { RequestId = Activity.Current?.Id ?? HttpContext.TraceIdentifier });
 		}
 		public async Task<IActionResult> PartialCities()
 		{

@@ -1,0 +1,8 @@
+using BLL.Common;
+using Newtonsoft.Json.Linq;
+
+namespace BLL.Services.Constracts {
+    public interface IPaymentService {
+        Task<ApiResponse<JObject>> QuickPayMomo(string orderInfo, string returnUrl, string amount);
+    }
+}
