@@ -41,9 +41,7 @@ namespace FenvoLin.Controllers {
                 if (information == null) {
                     ApiResponse<InformationResponse> responseGetInformationCurrent = await _authService.Information(userId);
                     if (!responseGetInformationCurrent.IsSuccess) {
-                        // A failed fetch redirects to this same action, which may loop while the
-                        // API keeps failing.
-                        return RedirectToAction("Information");
+                        return RedirectToErrorPage(responseGetInformationCurrent.Message);
                     }
                     information = responseGetInformationCurrent.Data;
                     _cache.Set(cacheKeyInformation, information);

@@ -279,7 +279,7 @@ namespace FenvoLin.Controllers
                 }
                 var idStore = _cache.Get<string>("store-current");
                 var cacheKeyCartCurrent = CacheKey.CreateCacheKey("cart-current", idStore);
-                var orderRequest = _cache.Get<OrderRequest>(cacheKeyCartCurrent);
+                var orderRequest = _cache.Get<OrderRequest>(cacheKeyCartCurrent) ?? new OrderRequest();
                 orderRequest.DeliveryAddress = orderViewRequest.DeliveryAddress;
                 orderRequest.PhoneNumber = orderViewRequest.PhoneNumber;
                 orderRequest.PaymentType = orderViewRequest.PaymentType;

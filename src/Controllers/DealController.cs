@@ -30,9 +30,8 @@ namespace FenvoLin.Controllers
 			try
 			{
 				idCity = idCity ?? _cache.Get<string>("city-current")!;
-				// The districts key is built from the literal "city-current", not the city id, so
-				// one district filter is shared across every city until it is overwritten.
-				var cacheKeyDistricts = CacheKey.CreateCacheKey("districts-city-current-request", "city-current");
+				// The district filter is kept per city, as the category is.
+				var cacheKeyDistricts = CacheKey.CreateCacheKey("districts-city-current-request", idCity);
 				var idDistrictsRequest = _cache.Get<List<string>>(cacheKeyDistricts)!;
 				var cacheKeyCategoryConsumpType = CacheKey.CreateCacheKey("category-consumptype-current", idCity);
 				// Without a prior visit to the home page for this city, this can be null and the
@@ -72,7 +71,7 @@ namespace FenvoLin.Controllers
 		{
 			try
 			{
-				var cacheKeyDistricts = CacheKey.CreateCacheKey("districts-city-current-request", "city-current");
+				var cacheKeyDistricts = CacheKey.CreateCacheKey("districts-city-current-request", _cache.Get<string>("city-current"));
 				// Only stores the selection; the client is expected to follow the returned URL so
 				// Index rereads it from the cache.
 				_cache.Set(cacheKeyDistricts, filterStoreView.idDistricts);

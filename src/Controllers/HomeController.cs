@@ -108,8 +108,8 @@ namespace FenvoLin.Controllers
 
 				ViewBag.NameCity = nameCity.Data?.NameCity;
 				_cache.Set("name-city-current", nameCity.Data?.NameCity);
-				// Unlike the district filter, the category is keyed per city, so switching cities
-				// restores each city's own last category.
+				// The category is keyed per city, as the deals' district filter is, so switching
+				// cities restores each city's own last category.
 				var cacheKeyCategoryConsumpType = CacheKey.CreateCacheKey("category-consumptype-current", idCity);
 				if (idCategoryConsumpType == null)
 				{

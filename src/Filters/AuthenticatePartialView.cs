@@ -7,15 +7,11 @@ namespace FenvoLin.Filters {
     /// Guards actions called by script. On failure it returns a script that moves the browser to
     /// login instead of an HTTP redirect.
     /// </summary>
-    public class AuthenticatePartialView : Attribute, IActionFilter {
-        public async void OnActionExecuted(ActionExecutedContext context) {
-        }
-
+    public class AuthenticatePartialView : Attribute, IAsyncActionFilter {
         /// <summary>
-        /// The method is async void, so MVC does not wait for it. A Result set after the first
-        /// await may be ignored.
+        /// MVC awaits the check; the action runs only when the check set no result.
         /// </summary>
-        public async void OnActionExecuting(ActionExecutingContext context) {
+        public async Task OnActionExecutionAsync(ActionExecutingContext context, ActionExecutionDelegate next) {
             ICacheCustom _cache = context.HttpContext.RequestServices.GetService<ICacheCustom>();
             IAuthService _authService = context.HttpContext.RequestServices.GetService<IAuthService>();
             try {
@@ -31,6 +27,9 @@ namespace FenvoLin.Filters {
             }
             catch {
                 await Logout(context, _cache, _authService);
+            }
+            if (context.Result == null) {
+                await next();
             }
         }
 

@@ -6,14 +6,11 @@ namespace FenvoLin.Filters {
     /// <summary>
     /// Same check as the partial-view filter, but it redirects to the login page.
     /// </summary>
-    public class AuthenticateRedirect : Attribute, IActionFilter {
-        public async void OnActionExecuted(ActionExecutedContext context) {
-        }
-
+    public class AuthenticateRedirect : Attribute, IAsyncActionFilter {
         /// <summary>
-        /// Async void: the action may already run before the awaited refresh finishes.
+        /// MVC awaits the check; the action runs only when the check set no result.
         /// </summary>
-        public async void OnActionExecuting(ActionExecutingContext context) {
+        public async Task OnActionExecutionAsync(ActionExecutingContext context, ActionExecutionDelegate next) {
             ICacheCustom _cache = context.HttpContext.RequestServices.GetService<ICacheCustom>();
             IAuthService _authService = context.HttpContext.RequestServices.GetService<IAuthService>();
             try {
@@ -30,6 +27,9 @@ namespace FenvoLin.Filters {
             }
             catch {
                 await Logout(context, _cache, _authService);
+            }
+            if (context.Result == null) {
+                await next();
             }
         }
 
