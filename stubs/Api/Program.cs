@@ -72,8 +72,8 @@ namespace Api {
                 return Ok(new RegisterResponse { UserId = account.Id }, "Mã PIN đã được gửi đến email của bạn");
             });
             api.MapPost("/auth/confirm-register", (ConfirmPinCodeRequest request) => {
-                var account = db.Accounts.Find(a => a.Id == request.UserId);
-                if (account == null || account.PinCode == null || account.PinCode != request.PinCode) {
+                var account = WithPin(db, request);
+                if (account == null) {
                     return Fail("Mã PIN không đúng");
                 }
                 account.Confirmed = true;
@@ -126,8 +126,8 @@ namespace Api {
                 return Ok(new RegisterResponse { UserId = account.Id }, "Mã PIN đã được gửi đến email của bạn");
             });
             api.MapPost("/auth/confirm-pincode", (ConfirmPinCodeRequest request) => {
-                var account = db.Accounts.Find(a => a.Id == request.UserId);
-                if (account == null || account.PinCode == null || account.PinCode != request.PinCode) {
+                var account = WithPin(db, request);
+                if (account == null) {
                     return Fail("Mã PIN không đúng");
                 }
                 if (string.IsNullOrEmpty(request.NewPassword)) {
@@ -242,6 +242,14 @@ namespace Api {
                 db.Accounts.Add(account);
             }
             return account;
+        }
+
+        /// <summary>
+        /// The account of the request when the pin is the one mailed to it, else null.
+        /// </summary>
+        private static Account? WithPin(Db db, ConfirmPinCodeRequest request) {
+            var account = db.Accounts.Find(a => a.Id == request.UserId);
+            return account?.PinCode != null && account.PinCode == request.PinCode ? account : null;
         }
 
         /// <summary>
