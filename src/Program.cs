@@ -73,8 +73,9 @@ namespace FenvoLin {
                 app.Run();
             }
             catch (Exception exception) {
-                // Only the message is logged, so startup failures lose their stack trace.
-                logger.Error(exception.Message);
+                // Logged with its stack trace and thrown again, so the host sees the failure.
+                logger.Error(exception, exception.Message);
+                throw;
             }
         }
     }

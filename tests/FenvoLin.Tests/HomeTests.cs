@@ -1,3 +1,7 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+
 namespace FenvoLin.Tests {
     [Collection("site")]
     public class HomeTests {
@@ -39,6 +43,19 @@ namespace FenvoLin.Tests {
             Assert.Contains("<p>abc</p>", await client.Page("/Home/Error?message=abc"));
             var location = await client.Location("/No/Such/Page");
             Assert.Contains("ERROR 404", await client.Page(location!));
+        }
+
+        [Fact]
+        public void StartOnABusyPortFailsTheProcess() {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            var start = new ProcessStartInfo("dotnet", typeof(Program).Assembly.Location + " --urls " + url) { RedirectStandardOutput = true, RedirectStandardError = true };
+            using var site = Process.Start(start)!;
+            Assert.Contains("address already in use", site.StandardOutput.ReadToEnd());
+            site.WaitForExit();
+            Assert.NotEqual(0, site.ExitCode);
+            listener.Stop();
         }
 
         [Theory]
