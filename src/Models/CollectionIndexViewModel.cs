@@ -13,14 +13,12 @@ namespace FenvoLin.Models {
         public List<CollectionResponse> Collections { get; set; }
 
         public CollectionIndexViewModel(int noOfPages, int page, List<CollectionResponse> collections, string idCategoryConsumtype) {
-            // Prev and next are computed from the page as passed in, before it is clamped.
+            // A page outside 1..noOfPages is shown as 1, and prev and next are computed from it.
+            page = (page > noOfPages || page < 1) ? 1 : page;
             int prevPage = page - 1;
             prevPage = prevPage <= 0 ? 1 : prevPage;
             int nextPage = page + 1;
             nextPage = nextPage > noOfPages ? page : nextPage;
-            // A page outside 1..noOfPages is shown as 1, but prev and next above still reflect the
-            // raw value.
-            page = (page > noOfPages || page < 1) ? 1 : page;
 
             PrevPage = prevPage;
             NextPage = nextPage;
