@@ -108,7 +108,7 @@ namespace FenvoLin.Controllers
                     var endDate = DateTime.ParseExact(filterRequest.EndDate, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     if (data != null)
                     {
-                        data = data.Where(x => x.CreatedTime >= startDate && x.CreatedTime <= endDate).ToList();
+                        data = data.Where(x => x.CreatedTime >= startDate && x.CreatedTime < endDate.AddDays(1)).ToList();
                         if (status != -1)
                         {
                             data = data.Where(x => x.Status == status).ToList();
@@ -157,6 +157,16 @@ namespace FenvoLin.Controllers
                 var cacheKeyCart = CacheKey.CreateCacheKey("cart-current", storeIdCurrent);
                 var cacheKeyDetailsStore = CacheKey.CreateCacheKey("store-details", storeIdCurrent);
                 var store = _cache.Get<StoreResponse>(cacheKeyDetailsStore);
+                if (store == null)
+                {
+                    var responseStore = await _storeService.GetStoreById(storeIdCurrent);
+                    if (!responseStore.IsSuccess)
+                    {
+                        return RedirectToLoginPagePartialView();
+                    }
+                    store = responseStore.Data;
+                    _cache.Set(cacheKeyDetailsStore, store);
+                }
                 var requestCart = _cache.Get<OrderRequest>(cacheKeyCart);
                 if (requestCart != null)
                 {
@@ -324,6 +334,7 @@ namespace FenvoLin.Controllers
                 {
                     return Json(IgnoreResult("Không thể thanh toán bằng Momo ngay lúc này, vui lòng thử lại phương thức khác"));
                 }
+                _cache.Set(CacheKey.CreateCacheKey("momo-order-current", idStore), responseMomo.Data.GetValue("orderId")?.ToString());
                 var payUrl = responseMomo.Data.GetValue("payUrl");
                 return ResultJsonWithUrl(AcceptResult("Đang chuyển hướng bạn đến momo"), payUrl.ToString());
             }
@@ -335,6 +346,7 @@ namespace FenvoLin.Controllers
 
 
         [HttpGet]
+        [AuthenticateRedirect]
         public async Task<IActionResult> ResponseMomo(int resultCode, string message)
         {
             try
@@ -348,6 +360,12 @@ namespace FenvoLin.Controllers
                     var idStore = _cache.Get<string>("store-current");
                     var cacheKeyCartCurrent = CacheKey.CreateCacheKey("cart-current", idStore);
                     var orderRequest = _cache.Get<OrderRequest>(cacheKeyCartCurrent);
+                    // Only a return signed by Momo, for the payment that Order created and the cart's amount, places the order.
+                    var cacheKeyOrderMomo = CacheKey.CreateCacheKey("momo-order-current", idStore);
+                    if (!_paymentService.CheckSignatureMomo(Request.Query) || Request.Query["orderId"].ToString() != _cache.Get<string>(cacheKeyOrderMomo) || Request.Query["amount"].ToString() != orderRequest.TotalPrice.ToString())
+                    {
+                        return RedirectToErrorPage("Giao dịch Momo không hợp lệ");
+                    }
                     orderRequest.Status = 1;
                     var response = await _cartService.OrderNow(orderRequest);
                     if (!response.IsSuccess)
@@ -357,6 +375,7 @@ namespace FenvoLin.Controllers
                     _cache.Set("user-current", orderRequest.UserId);
                     _cache.Remove("filter-history-request");
                     _cache.Remove(cacheKeyCartCurrent);
+                    _cache.Remove(cacheKeyOrderMomo);
                 }
                 return RedirectToAction("HistoryOrder", "Cart");
             }

@@ -1,3 +1,6 @@
+using System.Security.Cryptography;
+using System.Text;
+
 namespace FenvoLin.Tests {
     [Collection("site")]
     public class StoreCartTests {
@@ -75,7 +78,7 @@ namespace FenvoLin.Tests {
         }
 
         [Fact]
-        public async Task MomoRefusesSmallOrdersAndReturnsUnpaidToTheCart() {
+        public async Task MomoRefusesSmallOrdersReturnsUnpaidToTheCartAndPlacesOnlySignedPayments() {
             var client = await _site.SignUp();
             await client.Page("/Store/DetailsStore?id=hcm-s14");
             await client.Post("/Cart/AddProductToCart?idProduct=hcm-s14-p4");
@@ -89,7 +92,10 @@ namespace FenvoLin.Tests {
             Assert.Contains("resultCode=1006", back.Query);
             Assert.Equal("/Cart/CartCurrent", await client.Location(back.PathAndQuery));
             Assert.Contains("Trà sữa trân châu", await client.Page("/Cart/CartCurrent"));
-            Assert.Equal("/Cart/HistoryOrder", await client.Location("/Cart/ResponseMomo?resultCode=0"));
+            Assert.StartsWith("/Home/Error", await client.Location("/Cart/ResponseMomo?resultCode=0"));
+            var fields = "&amount=30500&extraData=&message=&orderId=" + payUrl.Split('/').Last() + "&orderInfo=&orderType=&partnerCode=&payType=&requestId=&responseTime=&resultCode=0&transId=";
+            var signature = HMACSHA256.HashData(Encoding.UTF8.GetBytes("momo-secret-key"), Encoding.UTF8.GetBytes("accessKey=momo-access-key" + fields));
+            Assert.Equal("/Cart/HistoryOrder", await client.Location("/Cart/ResponseMomo?signature=" + Convert.ToHexString(signature).ToLower() + fields));
             Assert.Contains("Đã thanh toán</td>", await client.Page("/Cart/HistoryOrder"));
         }
 
@@ -109,7 +115,7 @@ namespace FenvoLin.Tests {
             var filter = new { status = "1", startDate = today.AddDays(-1).ToString("dd/MM/yyyy"), endDate = today.AddDays(1).ToString("dd/MM/yyyy"), sort = "oldDate" };
             Assert.Equal("/Cart/HistoryOrder", (await client.Json("/Cart/FilterHistoryOrder", filter)).GetProperty("url").GetString());
             Assert.Equal(0, (await client.Page("/Cart/HistoryOrder")).Count("Chi tiết"));
-            await client.Json("/Cart/FilterHistoryOrder", filter with { status = "ALL" });
+            await client.Json("/Cart/FilterHistoryOrder", filter with { status = "ALL", endDate = today.ToString("dd/MM/yyyy") });
             Assert.Contains("Trang 1/2", await client.Page("/Cart/HistoryOrder"));
         }
     }
