@@ -327,9 +327,8 @@ namespace FenvoLin.Controllers
                     _cache.Set(cacheKeyDetailsStore, responseStore.Data);
                 }
                 var orderInfo = "Thanh toán cho cửa hàng " + store.Name;
-                var request =  _context.HttpContext.Request;
                 var returnUrl = GetFullUrlRedirect(Url.Action("ResponseMomo", "Cart"));
-                var responseMomo = await _paymentService.QuickPayMomo(orderInfo, returnUrl.ToString(),orderRequest.TotalPrice.ToString());
+                var responseMomo = await _paymentService.QuickPayMomo(orderInfo, returnUrl,orderRequest.TotalPrice.ToString());
                 if (!responseMomo.IsSuccess)
                 {
                     return Json(IgnoreResult("Không thể thanh toán bằng Momo ngay lúc này, vui lòng thử lại phương thức khác"));
