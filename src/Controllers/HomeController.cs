@@ -80,15 +80,15 @@ namespace FenvoLin.Controllers
 				// default.
 				if (idCity == null )
 				{
-					var cacheKeyCityCurrent = _cache.Get<string>("city-current");
-					if (string.IsNullOrEmpty(cacheKeyCityCurrent))
+					var idCityCurrent = _cache.Get<string>("city-current");
+					if (string.IsNullOrEmpty(idCityCurrent))
 					{
 						var cityDefaultResponse = await _provinceService.GetCityDefault();
 						idCity = cityDefaultResponse.Data.Id;
 					}
 					else
 					{
-						idCity = cacheKeyCityCurrent;
+						idCity = idCityCurrent;
 					}
 				}
 				// Written before the city is validated, so an unknown id briefly becomes the
