@@ -36,7 +36,7 @@ namespace FenvoLin.Filters {
         /// <summary>
         /// Clears every cache entry, then signs out before setting the result.
         /// </summary>
-        private async Task Logout(dynamic context, ICacheCustom _cache, IAuthService _authService) {
+        private async Task Logout(ActionExecutingContext context, ICacheCustom _cache, IAuthService _authService) {
             _cache.ClearAll();
             await _authService.Logout();
             context.Result = new ContentResult { Content = "<script>window.location.href='/Auth/Login';</script>", ContentType = "text" };

@@ -33,7 +33,7 @@ namespace FenvoLin.Filters {
             }
         }
 
-        private async Task Logout(dynamic context, ICacheCustom _cache, IAuthService _authService) {
+        private async Task Logout(ActionExecutingContext context, ICacheCustom _cache, IAuthService _authService) {
             _cache.ClearAll();
             await _authService.Logout();
             context.Result = new RedirectResult("~/Auth/Login");
